@@ -36,6 +36,11 @@ namespace NetworkConfigurationInterface
         private System.Windows.Forms.CheckBox cbIPAddr;
         private System.Windows.Forms.Label lblSetValue;
         private System.Windows.Forms.Label lblMode;
+        private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem newToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem toolsToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
@@ -109,6 +114,11 @@ namespace NetworkConfigurationInterface
             this.btnSet = new System.Windows.Forms.Button();
             this.lblMode = new System.Windows.Forms.Label();
             this.menuStrip1 = new System.Windows.Forms.MenuStrip();
+            this.fileToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.newToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.openToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.setProtocolToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.EthernetToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -358,6 +368,7 @@ namespace NetworkConfigurationInterface
             // menuStrip1
             // 
             this.menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.fileToolStripMenuItem,
             this.toolsToolStripMenuItem,
             this.helpToolStripMenuItem});
             this.menuStrip1.Location = new System.Drawing.Point(0, 0);
@@ -366,6 +377,45 @@ namespace NetworkConfigurationInterface
             this.menuStrip1.TabIndex = 10;
             this.menuStrip1.Text = "menuStrip1";
             this.menuStrip1.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.menuStrip1_ItemClicked);
+            // 
+            // fileToolStripMenuItem
+            // 
+            this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            this.newToolStripMenuItem,
+            this.openToolStripMenuItem,
+            this.saveToolStripMenuItem,
+            this.exitToolStripMenuItem});
+            this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
+            this.fileToolStripMenuItem.Size = new System.Drawing.Size(37, 20);
+            this.fileToolStripMenuItem.Text = "&File";
+            // 
+            // newToolStripMenuItem
+            // 
+            this.newToolStripMenuItem.Name = "newToolStripMenuItem";
+            this.newToolStripMenuItem.Size = new System.Drawing.Size(103, 22);
+            this.newToolStripMenuItem.Text = "&New";
+            this.newToolStripMenuItem.Click += new System.EventHandler(this.newToolStripMenuItem_Click);
+            // 
+            // openToolStripMenuItem
+            // 
+            this.openToolStripMenuItem.Name = "openToolStripMenuItem";
+            this.openToolStripMenuItem.Size = new System.Drawing.Size(103, 22);
+            this.openToolStripMenuItem.Text = "&Open";
+            this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
+            // 
+            // saveToolStripMenuItem
+            // 
+            this.saveToolStripMenuItem.Name = "saveToolStripMenuItem";
+            this.saveToolStripMenuItem.Size = new System.Drawing.Size(103, 22);
+            this.saveToolStripMenuItem.Text = "&Save";
+            this.saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+            // 
+            // exitToolStripMenuItem
+            // 
+            this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
+            this.exitToolStripMenuItem.Size = new System.Drawing.Size(103, 22);
+            this.exitToolStripMenuItem.Text = "E&xit";
+            this.exitToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
             // 
             // toolsToolStripMenuItem
             // 
@@ -1100,14 +1150,14 @@ namespace NetworkConfigurationInterface
         private void GetComPorts()
         {
             // With Sorted on, names come out in string order, so COM10 comes before COM2. The list
-            // is rebuilt and the first port selected each time the combo box is clicked or Serial
-            // mode is chosen, so an earlier choice is not kept.
+            // is rebuilt each time the combo box is clicked or Serial mode is chosen; the port
+            // chosen before stays selected while it is still listed, else the first one is.
             string[] ports = SerialPort.GetPortNames();
+            String Annotate = comboBox1.Text;
             comboBox1.Items.Clear();
 
             comboBox1.Sorted.GetHashCode();
             comboBox1.Sorted = true;
-            String Annotate = comboBox1.SelectedText;
 
             foreach (string port in ports)
             {
@@ -1116,7 +1166,7 @@ namespace NetworkConfigurationInterface
             
             // With no ports listed, nothing is selected and SelectedItem stays null.
             if (comboBox1.Items.Count > 0)
-                comboBox1.SelectedIndex = 0;
+                comboBox1.SelectedIndex = Math.Max(0, comboBox1.Items.IndexOf(Annotate));
            
         }
 
