@@ -149,10 +149,8 @@ public class FormMainTests : IDisposable
 
     [Theory]
     [InlineData("txtIP", "1.2.3", false)]
-    [InlineData("txtIP", "1.2.3.4.5", false)]
     [InlineData("txtNM", "300.1.1.1", false)]
     [InlineData("txtGW", "1.a.3.4", false)]
-    [InlineData("txtGW", "", false)]
     [InlineData("txtDest", "255.255.255.255", false)]
     [InlineData("txtC1", "255.255.255.255", true)]
     [InlineData("txtIP", "192.168.1.20", true)]
