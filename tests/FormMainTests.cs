@@ -79,27 +79,32 @@ public class FormMainTests : IDisposable
         }
     }
 
-    /// <summary>Starts stubs/panel_device.py; disposing it stops it, which removes its link.</summary>
-    static Process Device(params string[] args)
+    /// <summary>Runs stubs/panel_device.py; disposing it stops it, which removes its link.</summary>
+    sealed class Device : IDisposable
     {
-        var device = Process.Start(new ProcessStartInfo("python3", Stubs + "/panel_device.py " + string.Join(" ", args))
+        readonly Process process;
+
+        public Device(params string[] args)
         {
-            UseShellExecute = false,
-            RedirectStandardOutput = true,
-        });
-        device.StandardOutput.ReadLine();    // the device is serving
-        return device;
-    }
+            process = Process.Start(new ProcessStartInfo("python3", Stubs + "/panel_device.py " + string.Join(" ", args))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            process.StandardOutput.ReadLine();    // the device is serving
+        }
 
-    static void Signal(Process device, string signal)
-    {
-        Process.Start("kill", "-" + signal + " " + device.Id).WaitForExit();
-    }
+        public void Signal(string signal)
+        {
+            Process.Start("kill", "-" + signal + " " + process.Id).WaitForExit();
+        }
 
-    static void Stop(Process device)
-    {
-        Signal(device, "TERM");
-        device.WaitForExit();
+        public void Dispose()
+        {
+            Signal("TERM");
+            process.WaitForExit();
+            process.Dispose();
+        }
     }
 
     void SerialMode()
@@ -183,17 +188,15 @@ public class FormMainTests : IDisposable
     public void GetOverEthernetFillsFieldsFromTheDevice()
     {
         Get<TextBox>("txtDest").Text = "127.0.0.2";
-        using (var device = Device("--ip", "10.0.0.5", "--connected", "10.0.0.7"))
+        using (new Device("--ip", "10.0.0.5", "--connected", "10.0.0.7"))
         {
             Click("btnRefresh");
             Assert.Equal(new[] { "10.0.0.5", "255.255.255.0", "192.168.1.1", "192.168.1.254", "10.0.0.7" }, Fields());
-            Stop(device);
         }
-        using (var device = Device())
+        using (new Device())
         {
             Click("btnRefresh");
             Assert.Equal("Not Connected", Text("lblRemoteValue"));
-            Stop(device);
         }
     }
 
@@ -219,7 +222,7 @@ public class FormMainTests : IDisposable
     [Fact]
     public void SendOverSerialWritesAllFourAddresses()
     {
-        using (var device = Device())
+        using (new Device())
         {
             SerialMode();
             Fill("10.13.0.10", "255.255.255.0", "13.10.10.13", "10.13.1.1");
@@ -228,44 +231,40 @@ public class FormMainTests : IDisposable
             Click("newToolStripMenuItem");
             Click("btnRefresh");
             Assert.Equal(new[] { "10.13.0.10", "255.255.255.0", "13.10.10.13", "10.13.1.1", "Not Connected" }, Fields());
-            Stop(device);
         }
     }
 
     [Fact]
     public void GetOverSerialFillsFieldsOrResetsWithoutAnswer()
     {
-        using (var device = Device("--gateway", "172.16.0.1", "--connected", "172.16.0.9"))
+        using (var device = new Device("--gateway", "172.16.0.1", "--connected", "172.16.0.9"))
         {
             SerialMode();
             Click("btnRefresh");
             Assert.Equal(new[] { "192.168.1.20", "255.255.255.0", "192.168.1.1", "172.16.0.1", "172.16.0.9" }, Fields());
 
-            Signal(device, "STOP");
+            device.Signal("STOP");
             Click("btnRefresh");
-            Signal(device, "CONT");
+            device.Signal("CONT");
             Assert.Equal(Defaults, Fields());
             Assert.Equal("TimeoutException.", Get<ToolTip>("toolTip1").ToolTipTitle);
-            Stop(device);
         }
     }
 
     [Fact]
     public void ClickingComPortListRebuildsItAndKeepsThePick()
     {
-        using (var picked = Device("--bind", "127.0.0.3", "--link", "/dev/ttyACM1"))
+        using (new Device("--bind", "127.0.0.3", "--link", "/dev/ttyACM1"))
         {
             Click("SerialToolStripMenuItem");
             var ports = Get<ComboBox>("comboBox1");
             ports.SelectedItem = "/dev/ttyACM1";
-            using (var added = Device())
+            using (new Device())
             {
                 Click("comboBox1");
                 Assert.Equal("/dev/ttyACM0", ports.Items[0]);
                 Assert.Equal("/dev/ttyACM1", ports.SelectedItem);
-                Stop(added);
             }
-            Stop(picked);
         }
     }
 
