@@ -680,6 +680,7 @@ namespace NetworkConfigurationInterface
             }
             catch (Exception)
             {
+                sClient.Close();
                 toolTip1.ToolTipTitle = "ERROR";
                 toolTip1.Show("Unable to send datagram.", btnSet, 00, -10, 2000);
             }
@@ -870,8 +871,7 @@ namespace NetworkConfigurationInterface
                 //	Try opening the COM port.
                 SingleSerial.GetSingleSerial().PortName = comboBox1.SelectedItem.ToString();
                 // The timeout is in milliseconds and applies to each ReadLine separately. If any
-                // of the three reads below waits longer, a TimeoutException reaches the last
-                // catch.
+                // of the three reads below waits longer, a TimeoutException reaches its catch.
                 SingleSerial.GetSingleSerial().ReadTimeout = 500;
                 SingleSerial.GetSingleSerial().Open();                            //	Open COM port.     
 
@@ -887,7 +887,8 @@ namespace NetworkConfigurationInterface
                 SingleSerial.GetSingleSerial().Close();         
 
                 // The value line holds five groups of 8 hex digits: IP, net mask, controller,
-                // gateway and connected controller, 40 characters in all.
+                // gateway and connected controller, 40 characters in all. A shorter or non-hex line
+                // ends in the last catch, which resets the fields.
                 txtIP.Text = HexToIP(TimeoutCheck.Substring(0, 8));		//	Parse into fields.
                 txtNM.Text = HexToIP(TimeoutCheck.Substring(8, 8));
                 txtC1.Text = HexToIP(TimeoutCheck.Substring(16, 8));
@@ -926,6 +927,18 @@ namespace NetworkConfigurationInterface
                 SingleSerial.GetSingleSerial().Close();
                 toolTip1.ToolTipTitle = "TimeoutException.";
                 toolTip1.Show("Check Serial Cable", btnRefresh, 0, -10, 2000);
+            }
+            catch (NullReferenceException)
+            {
+                ResetParams();
+                toolTip1.ToolTipTitle = "NullReferenceException.";
+                toolTip1.Show("No COM Port Selected", btnRefresh, 0, -10, 2000);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is ArgumentOutOfRangeException)
+            {
+                ResetParams();
+                toolTip1.ToolTipTitle = "Invalid Response.";
+                toolTip1.Show("Check Device", btnRefresh, 0, -10, 2000);
             }
         }
 

@@ -4,7 +4,7 @@
 It keeps one set of addresses (IP, net mask, controller, gateway and the connected controller)
 and serves both of the program's transports from it until it is stopped:
   UDP on BIND:812  - type 2 frames set the flagged addresses, type 4 frames read them back;
-  a pseudo-terminal linked at LINK - "ips" + 16 bytes + "\\n" sets, "ipg\\n" reads.
+  a pseudo-terminal linked at LINK - "ips" + 16 bytes + "\\n" sets, "ipg\\n" reads (or answers VALUES).
 """
 import argparse, os, select, signal, socket, struct, sys, tty
 
@@ -16,6 +16,7 @@ parser.add_argument("--bind", default="127.0.0.2")
 parser.add_argument("--link", default="/dev/ttyACM0")
 for name, value in zip(FIELDS + ("connected",), ("192.168.1.20", "255.255.255.0", "192.168.1.1", "192.168.1.254", "0.0.0.0")):
     parser.add_argument("--" + name, default=value)
+parser.add_argument("--values", help='the line answered to "ipg\\n" in place of the addresses')
 args = parser.parse_args()
 state = {name: socket.inet_aton(getattr(args, name)) for name in FIELDS + ("connected",)}
 
@@ -40,7 +41,7 @@ def on_serial(buffer):
     """Handles every whole command at the front of buffer and returns what is left."""
     while buffer:
         if buffer.startswith(b"ipg\n"):
-            values = "".join(state[name].hex() for name in FIELDS + ("connected",)).upper()
+            values = args.values or "".join(state[name].hex() for name in FIELDS + ("connected",)).upper()
             os.write(master, b"ipg\r\nIP      NM      CTRL    GW      CONN\r\n" + values.encode() + b"\r\n")
             buffer = buffer[4:]
         elif buffer.startswith(b"ips"):

@@ -173,6 +173,11 @@ public class FormMainTests : IDisposable
         Click("cbGWAddr");
         Assert.Equal(new byte[] { 0, 0, 0, 0x0A, 0, 0, 0, 0, 0, 0, 0, 28, 0, 0, 0, 2,
                                   0x90, 0, 0, 0, 10, 1, 2, 3, 10, 1, 2, 254 }, Sent("btnSet"));
+
+        Get<TextBox>("txtDest").Text = "127.255.255.255";    // a broadcast address: the send is refused
+        Click("btnSet");
+        Assert.Equal("ERROR", Get<ToolTip>("toolTip1").ToolTipTitle);
+        Assert.DoesNotContain(" 00000000:032C ", File.ReadAllText("/proc/net/udp"));    // port 812 let go
     }
 
     [Fact]
@@ -249,6 +254,17 @@ public class FormMainTests : IDisposable
             Assert.Equal(Defaults, Fields());
             Assert.Equal("TimeoutException.", Get<ToolTip>("toolTip1").ToolTipTitle);
         }
+        foreach (string values in new[] { "C0A80114", "C0A80114FFFFFF00C0A80101C0A801FE0000000Z" })
+            using (new Device("--values", values))
+            {
+                Click("btnRefresh");
+                Assert.Equal(Defaults, Fields());
+                Assert.Equal("Invalid Response.", Get<ToolTip>("toolTip1").ToolTipTitle);
+            }
+
+        Get<ComboBox>("comboBox1").Items.Clear();    // as GetComPorts leaves it on a machine with no ports
+        Click("btnRefresh");
+        Assert.Equal("NullReferenceException.", Get<ToolTip>("toolTip1").ToolTipTitle);
     }
 
     [Fact]
