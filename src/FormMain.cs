@@ -877,23 +877,23 @@ namespace NetworkConfigurationInterface
 
                 SingleSerial.GetSingleSerial().Write("ipg\n");                    //	Send command to device.
 
-                string TimeoutCheck;
+                string RxLine;
                 // The device answers "ipg" with two lines that are not used; the third line
                 // carries the values.
-                TimeoutCheck = SingleSerial.GetSingleSerial().ReadLine();                    //	Read first line into dump.
-                TimeoutCheck = SingleSerial.GetSingleSerial().ReadLine();                    //	Read second line into dump.
-                TimeoutCheck = SingleSerial.GetSingleSerial().ReadLine();                    //	Read out Values.
+                RxLine = SingleSerial.GetSingleSerial().ReadLine();                    //	Read first line into dump.
+                RxLine = SingleSerial.GetSingleSerial().ReadLine();                    //	Read second line into dump.
+                RxLine = SingleSerial.GetSingleSerial().ReadLine();                    //	Read out Values.
 
                 SingleSerial.GetSingleSerial().Close();         
 
                 // The value line holds five groups of 8 hex digits: IP, net mask, controller,
                 // gateway and connected controller, 40 characters in all. A shorter or non-hex line
                 // ends in the last catch, which resets the fields.
-                txtIP.Text = HexToIP(TimeoutCheck.Substring(0, 8));		//	Parse into fields.
-                txtNM.Text = HexToIP(TimeoutCheck.Substring(8, 8));
-                txtC1.Text = HexToIP(TimeoutCheck.Substring(16, 8));
-                txtGW.Text = HexToIP(TimeoutCheck.Substring(24, 8));
-                lblRemoteValue.Text = HexToIP(TimeoutCheck.Substring(32, 8));
+                txtIP.Text = HexToIP(RxLine.Substring(0, 8));		//	Parse into fields.
+                txtNM.Text = HexToIP(RxLine.Substring(8, 8));
+                txtC1.Text = HexToIP(RxLine.Substring(16, 8));
+                txtGW.Text = HexToIP(RxLine.Substring(24, 8));
+                lblRemoteValue.Text = HexToIP(RxLine.Substring(32, 8));
                 // All-zero controller address is shown the same way as in the Ethernet path.
                 if (lblRemoteValue.Text == "0.0.0.0")
                     lblRemoteValue.Text = "Not Connected";
@@ -1166,7 +1166,7 @@ namespace NetworkConfigurationInterface
             // is rebuilt each time the combo box is clicked or Serial mode is chosen; the port
             // chosen before stays selected while it is still listed, else the first one is.
             string[] ports = SerialPort.GetPortNames();
-            String Annotate = comboBox1.Text;
+            String previousPort = comboBox1.Text;
             comboBox1.Items.Clear();
 
             comboBox1.Sorted.GetHashCode();
@@ -1179,7 +1179,7 @@ namespace NetworkConfigurationInterface
             
             // With no ports listed, nothing is selected and SelectedItem stays null.
             if (comboBox1.Items.Count > 0)
-                comboBox1.SelectedIndex = Math.Max(0, comboBox1.Items.IndexOf(Annotate));
+                comboBox1.SelectedIndex = Math.Max(0, comboBox1.Items.IndexOf(previousPort));
            
         }
 
@@ -1371,30 +1371,30 @@ namespace NetworkConfigurationInterface
             int uiFrameMark = 4;
             // Scratch buffer. At most 20 bytes are used (flag word plus four addresses), and only
             // the first uiFrameMark bytes are copied out below.
-            byte[] TxFrameUnverse = new byte[255];
+            byte[] TxFrameBuffer = new byte[255];
 
             if (cbIPAddr.Checked)
             {
                 uiRefresh += 0x80000000;
-                TxFrameUnverse = ParseAddress(txtIP.Text, TxFrameUnverse, uiFrameMark);
+                TxFrameBuffer = ParseAddress(txtIP.Text, TxFrameBuffer, uiFrameMark);
                 uiFrameMark += 4;
             }
             if (cbNMAddr.Checked)
             {
                 uiRefresh += 0x40000000;
-                TxFrameUnverse = ParseAddress(txtNM.Text, TxFrameUnverse, uiFrameMark);
+                TxFrameBuffer = ParseAddress(txtNM.Text, TxFrameBuffer, uiFrameMark);
                 uiFrameMark += 4;
             }
             if (cbC1Addr.Checked)
             {
                 uiRefresh += 0x20000000;
-                TxFrameUnverse = ParseAddress(txtC1.Text, TxFrameUnverse, uiFrameMark);
+                TxFrameBuffer = ParseAddress(txtC1.Text, TxFrameBuffer, uiFrameMark);
                 uiFrameMark += 4;
             }
             if (cbGWAddr.Checked)
             {
                 uiRefresh += 0x10000000;
-                TxFrameUnverse = ParseAddress(txtGW.Text, TxFrameUnverse, uiFrameMark);
+                TxFrameBuffer = ParseAddress(txtGW.Text, TxFrameBuffer, uiFrameMark);
                 uiFrameMark += 4;
             }
 
@@ -1403,11 +1403,11 @@ namespace NetworkConfigurationInterface
             // 00 00.
             byte[] temp = BitConverter.GetBytes(uiRefresh);
             for (int i = 0; i <= 3; i++)
-                TxFrameUnverse[3 - i] = temp[i];					//	Write the refresh header
+                TxFrameBuffer[3 - i] = temp[i];					//	Write the refresh header
 
             byte[] TxFrame = new byte[uiFrameMark];
             for (int i = 0; i < uiFrameMark; i++)
-                TxFrame[i] = TxFrameUnverse[i];
+                TxFrame[i] = TxFrameBuffer[i];
 
             return TxFrame;
 
