@@ -682,7 +682,7 @@ namespace NetworkConfigurationInterface
             {
                 sClient.Close();
                 toolTip1.ToolTipTitle = "ERROR";
-                toolTip1.Show("Unable to send datagram.", btnSet, 00, -10, 2000);
+                toolTip1.Show("Unable to send datagram.", btnSet, 0, -10, 2000);
             }
         }
 
@@ -716,16 +716,13 @@ namespace NetworkConfigurationInterface
                 SocketOptionName.ReceiveTimeout,
                 1000);                            // Set timeout
 
-            byte[] TxDatagram;
+            byte[] TxDatagram = new byte[16];
             byte[] RxDatagram = new byte[256];
 
             // The request is a bare 16-byte header in the same layout SetEthernet uses: opcode
             // 0x0A in byte 3, length left at zero, frame type 4 in byte 15.
-            byte[] fakeTxFrame = new byte[16];
-            fakeTxFrame[3] = (byte)0x0A;						//	THIS SEQUENCE IS USED TO READ THE
-            fakeTxFrame[15] = (byte)0x04;						//	IP PARAMS FROM DEVICE AS IP!
-
-            TxDatagram = fakeTxFrame;							//	Copy to the the Tx Datagram...
+            TxDatagram[3] = 0x0A;								//	THIS SEQUENCE IS USED TO READ THE
+            TxDatagram[15] = 0x04;								//	IP PARAMS FROM DEVICE AS IP!
 
             try
             {
@@ -752,7 +749,7 @@ namespace NetworkConfigurationInterface
             {
                 // On every failure path, bytes 16 to 19 of the buffer stay zero. The reply check
                 // below therefore fails and the freshly reset fields are left as they are.
-                RxDatagram[0] = (byte)1;
+                RxDatagram[0] = 1;
 
                 MessageBox.Show("No response.");
 
@@ -809,10 +806,10 @@ namespace NetworkConfigurationInterface
                 // checkboxes and enables every field to match. Parsing happens before the port is
                 // opened, so a bad address ends in the outer catch without the port being touched.
                 byte[] TxFrame = new byte[16];									//	Setup parameters frame array.
-                TxFrame = ParseAddress(txtIP.Text.ToString(), TxFrame, 0);		//	Write IP.
-                TxFrame = ParseAddress(txtNM.Text.ToString(), TxFrame, 4);		//	Write NM.
-                TxFrame = ParseAddress(txtC1.Text.ToString(), TxFrame, 8);		//	Write C1.
-                TxFrame = ParseAddress(txtGW.Text.ToString(), TxFrame, 12);		//	Write GW.
+                TxFrame = ParseAddress(txtIP.Text, TxFrame, 0);		//	Write IP.
+                TxFrame = ParseAddress(txtNM.Text, TxFrame, 4);		//	Write NM.
+                TxFrame = ParseAddress(txtC1.Text, TxFrame, 8);		//	Write C1.
+                TxFrame = ParseAddress(txtGW.Text, TxFrame, 12);		//	Write GW.
 
                 try
                 {
@@ -856,7 +853,7 @@ namespace NetworkConfigurationInterface
             catch (Exception)
             {
                 toolTip1.ToolTipTitle = "TxFrame Invalid.";
-                toolTip1.Show("The TxFrame is invalid.", btnSet, 00, -10, 2000);
+                toolTip1.Show("The TxFrame is invalid.", btnSet, 0, -10, 2000);
             }
         }
 
@@ -1034,12 +1031,12 @@ namespace NetworkConfigurationInterface
                     }
                 }
 
-                int uiFF = (byte)int.Parse(uiTextBox.Text.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
-                int uiEE = (byte)int.Parse(uiTextBox.Text.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
-                int uiDD = (byte)int.Parse(uiTextBox.Text.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
-                int uiCC = (byte)int.Parse(uiTextBox.Text.Substring(9, 2), System.Globalization.NumberStyles.HexNumber);
-                int uiBB = (byte)int.Parse(uiTextBox.Text.Substring(12, 2), System.Globalization.NumberStyles.HexNumber);
-                int uiAA = (byte)int.Parse(uiTextBox.Text.Substring(15, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiFF = int.Parse(uiTextBox.Text.Substring(0, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiEE = int.Parse(uiTextBox.Text.Substring(3, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiDD = int.Parse(uiTextBox.Text.Substring(6, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiCC = int.Parse(uiTextBox.Text.Substring(9, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiBB = int.Parse(uiTextBox.Text.Substring(12, 2), System.Globalization.NumberStyles.HexNumber);
+                int uiAA = int.Parse(uiTextBox.Text.Substring(15, 2), System.Globalization.NumberStyles.HexNumber);
                 if (uiFF > 255 || uiEE > 255 || uiDD > 255 || uiCC > 255 || uiBB > 255 || uiAA > 255)
                     throw new Exception("Scope Error");							//	Throw an exception if a value is out of range...
             }
@@ -1169,7 +1166,6 @@ namespace NetworkConfigurationInterface
             String previousPort = comboBox1.Text;
             comboBox1.Items.Clear();
 
-            comboBox1.Sorted.GetHashCode();
             comboBox1.Sorted = true;
 
             foreach (string port in ports)
@@ -1215,7 +1211,7 @@ namespace NetworkConfigurationInterface
 
                     while ((line_in = tinyReader.ReadLine()) != null)
                     {
-                        if (@line_in.StartsWith("["))
+                        if (line_in.StartsWith("["))
                         {
                             line = line_in.ToUpper();        //  Unconditionally convert!
 
